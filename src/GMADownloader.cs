@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 using System;
-using System.Runtime.Remoting.Messaging;
 using System.Collections;
 
 public class GMADownloader : MonoBehaviour {
