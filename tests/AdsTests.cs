@@ -90,4 +90,63 @@ public class AdsTests : GameTest {
 		Load(2);
 		Assert.Equal(4, Count("TryToShowLargeBanner"));
 	}
+
+	[Fact]
+	public void RewardedVideoShowsTheOwnAdFirstOrByChanceElseUnityAds() {
+		AdsController ads = Start("OWNADCHANCE=0");
+		Load(1);
+		int finished = 0;
+		ads.onVideoFinished = () => finished++;
+		ads.TryToShowVideoBanner();
+		ads.TryToShowVideoBanner();
+		Assert.Equal(1, Count("OwnAds/VideoStarted"));
+		Assert.False(ads.ownAdFirst);
+		ads.videoAds.Close();
+		Assert.Equal(1, finished);
+		Assert.Equal(2, Count("AdMob: banner defaultBanner shown"));
+		ads.TryToShowVideoBanner();
+		Assert.Equal(1, Count("Unity Ads: showing zone rewardedVideoZone"));
+		Engine.Wait(3);
+		Assert.Equal(2, finished);
+		ads.ownAdChance = 100;
+		ads.TryToShowVideoBanner();
+		Assert.Equal(2, Count("OwnAds/VideoStarted"));
+	}
+
+	[Fact]
+	public void SkippableVideoIsTheOwnAdSkippableAfterThreeAndAHalfSecondsElseUnityAds() {
+		AdsController ads = Start();
+		ads.TryToShowVideoBannerSkippable();
+		Engine.Frame();
+		Assert.Equal("Skip in 3 seconds", ads.videoAds.lbl.text);
+		Engine.Wait(3.5f);
+		Assert.Equal("Skip video", ads.videoAds.lbl.text);
+		ads.videoAds.Close();
+		ads.ownAdChance = 0;
+		ads.TryToShowVideoBannerSkippable();
+		Assert.Equal(1, Count("Unity Ads: showing zone defaultZone"));
+	}
+
+	[Fact]
+	public void QuitIsCancelledForALastAdAndHappensWhenItEnds() {
+		AdsController ads = Start();
+		Application.Quit();
+		Application.Quit();
+		Assert.False(Engine.HasQuit);
+		Assert.Equal(1, Count("OwnAds/VideoStarted"));
+		Engine.Wait(1.1f);
+		ads.videoAds.Close();
+		Assert.True(Engine.HasQuit);
+	}
+
+	[Fact]
+	public void AderShowsAnAdEveryAdTimeAndInAnotherModeEveryFourthUnskippable() {
+		Start("OWNADCHANCE=0", "OWNADFIRST=0", "ADERTIME=10", "SHOWADS=0,0,0");
+		Load(2);
+		Engine.Wait(10.1f);
+		Find<Ader>().anotherMode = true;
+		Engine.Wait(51);
+		string[] zones = log.Where(l => l.StartsWith("Unity Ads: showing zone ")).Select(l => l.Substring(24)).ToArray();
+		Assert.Equal(new[] { "defaultZone", "rewardedVideoZone", "defaultZone", "defaultZone", "defaultZone", "rewardedVideoZone" }, zones);
+	}
 }
