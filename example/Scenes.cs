@@ -16,7 +16,7 @@ public static class Scenes {
 	public static T Add<T>(string name, GameObject parent = null) where T : Component {
 		GameObject go = new GameObject(name, typeof(RectTransform));
 		if (parent != null) go.transform.SetParent(parent.transform);
-		return go.AddComponent<T>();
+		return go.transform is T t ? t : go.AddComponent<T>();
 	}
 
 	static Sprite Blank() { return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero); }
