@@ -40,9 +40,6 @@ public class ClimbingHookEjector : MonoBehaviour {
 		void Start () {
 			anim = player.GetComponent<Animator> ();
 			rigids.AddRange (player.GetComponentsInChildren<Rigidbody> ());
-			if (player.GetComponent<Rigidbody> () != null) {
-				rigids.Add(player.GetComponent<Rigidbody>());
-			}
 			for(int i =0;i<rigids.Count;i++){
 				states.Add(rigids[i].useGravity);
 			}
