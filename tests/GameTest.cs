@@ -13,6 +13,7 @@ public abstract class GameTest : IDisposable {
 	protected readonly string data = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 	protected readonly List<string> log = new List<string>();
 	protected string server;
+	readonly Application.LogCallback onLog;
 
 	protected GameTest() {
 		server = Path.Combine(data, "server");
@@ -22,7 +23,8 @@ public abstract class GameTest : IDisposable {
 			File.Copy(f, to);
 		}
 		Launch();
-		Application.logMessageReceived += (m, s, t) => log.Add(m);
+		onLog = (m, s, t) => log.Add(m);
+		Application.logMessageReceived += onLog;
 	}
 
 	/// <summary>A new launch of the game on the same data folder.</summary>
@@ -34,6 +36,7 @@ public abstract class GameTest : IDisposable {
 	}
 
 	public void Dispose() {
+		Application.logMessageReceived -= onLog;
 		Engine.Reset(Path.Combine(data, "app"));
 		Directory.Delete(data, true);
 	}
@@ -51,6 +54,12 @@ public abstract class GameTest : IDisposable {
 	protected void Load(object scene) {
 		if (scene is int i) Application.LoadLevel(i); else Application.LoadLevel((string)scene);
 		Engine.Frame();
+	}
+
+	protected static void Press(KeyCode key) {
+		Engine.HeldKeys.Add(key);
+		Engine.Frame();
+		Engine.HeldKeys.Clear();
 	}
 
 	protected void Build(Action scene) {
