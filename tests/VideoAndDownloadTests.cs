@@ -46,6 +46,7 @@ public class VideoAndDownloadTests : GameTest {
 		ads.SetCallback(() => closed = true);
 		ads.ShownUnskipableVideo();
 		Assert.False(select.activeSelf);
+		Assert.True(GMADownloader.Instance().gameObject.activeSelf);
 		Assert.True(ads.toShow.activeSelf);
 		Assert.Equal(1, AudioListener.volume);
 		Assert.False(AudioListener.pause);

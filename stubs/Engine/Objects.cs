@@ -25,7 +25,7 @@ namespace UnityEngine {
 		public static void DontDestroyOnLoad(Object o) { ((o as Component)?.gameObject ?? (GameObject)o).keep = true; }
 		public static T FindObjectOfType<T>() where T : Object { return Engine.Live().OfType<T>().FirstOrDefault(); }
 
-		/// <summary>Copies the object's GameObject and its components' fields; Awake runs after the copy.</summary>
+		/// <summary>Copies the object's GameObject (not its children) and its components' public fields; Awake runs after the copy.</summary>
 		public static Object Instantiate(Object original) {
 			GameObject source = original as GameObject ?? ((Component)original).gameObject;
 			GameObject copy = new GameObject(source.name + "(Clone)");
@@ -34,9 +34,7 @@ namespace UnityEngine {
 			copy.transform.rotation = source.transform.rotation;
 			foreach (Component c in source.components.Where(c => !(c is Transform))) {
 				Component added = copy.AddComponent(c.GetType());
-				for (Type t = c.GetType(); t != typeof(Component); t = t.BaseType)
-					foreach (var f in t.GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly))
-						if (f.Name != "<gameObject>k__BackingField") f.SetValue(added, f.GetValue(c));
+				foreach (var f in c.GetType().GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)) f.SetValue(added, f.GetValue(c));
 			}
 			copy.SetActive(source.activeSelf);
 			return original is GameObject ? copy : copy.GetComponent(original.GetType());

@@ -61,12 +61,11 @@ namespace UnityEngine {
 	}
 
 	public static class Time {
-		static float scale = 1;
 		public static float time { get; internal set; }
 		public static float fixedDeltaTime { get { return 0.02f; } }
 		/// <summary>The frame time times timeScale; inside FixedUpdate, the fixed step.</summary>
-		public static float deltaTime { get { return Engine.inFixed ? fixedDeltaTime : Engine.FrameTime * scale; } }
-		public static float timeScale { get { return scale; } set { scale = value; } }
+		public static float deltaTime { get { return Engine.inFixed ? fixedDeltaTime : Engine.FrameTime * timeScale; } }
+		public static float timeScale { get; set; } = 1;
 	}
 
 	public static class Input {
