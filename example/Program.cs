@@ -50,7 +50,11 @@ public static class Program {
 			MethodInfo method = component.GetType().GetMethods().FirstOrDefault(m => m.Name == target[1]
 				&& m.GetParameters().Select(p => p.ParameterType).SequenceEqual(arg == null ? new Type[0] : new[] { arg.GetType() }));
 			if (method != null) {
-				method.Invoke(component, arg == null ? null : new[] { arg });
+				try {
+					method.Invoke(component, arg == null ? null : new[] { arg });
+				} catch (TargetInvocationException e) {
+					Debug.LogError(e.InnerException.ToString());
+				}
 				ShowLevels();
 				return;
 			}

@@ -187,7 +187,7 @@ public class VideoAndDownloadTests : GameTest {
 	}
 
 	[Fact]
-	public void TestComponentShowsTheImageFromTheAdServer() {
+	public async Task TestComponentShowsTheImageFromTheAdServer() {
 		var listener = new TcpListener(IPAddress.Loopback, 0);
 		listener.Start();
 		byte[] png = File.ReadAllBytes(Path.Combine(server, "portrait", "com.example.game"));
@@ -212,7 +212,7 @@ public class VideoAndDownloadTests : GameTest {
 				Thread.Sleep(5);
 			}
 			Assert.Equal(18, test.sr.sprite.texture.width);
-			Assert.Equal("GET http://ads.example/get/ads/ HTTP/1.1", serve.Result);
+			Assert.Equal("GET http://ads.example/get/ads/ HTTP/1.1", await serve);
 		} finally {
 			HttpClient.DefaultProxy = system;
 			listener.Stop();
