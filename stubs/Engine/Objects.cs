@@ -74,8 +74,8 @@ namespace UnityEngine {
 			return c;
 		}
 
-		public T GetComponent<T>() { return components.Where(c => !c.destroyed).OfType<T>().FirstOrDefault(); }
-		public Component GetComponent(Type type) { return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c)); }
+		public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
+		public Component GetComponent(Type type) { return components.FirstOrDefault(type.IsInstanceOfType); }
 		public T GetComponentInChildren<T>() { return GetComponentsInChildren<T>().FirstOrDefault(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) {
 			if (!includeInactive && !activeInHierarchy) return new T[0];
@@ -88,7 +88,7 @@ namespace UnityEngine {
 			}
 			return default(T);
 		}
-		public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
+		public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
 
 		public static GameObject Find(string name) {
 			return Engine.objects.FirstOrDefault(g => g.name == name && g.activeInHierarchy);

@@ -37,7 +37,7 @@ namespace UnityEngine {
 		public static void Quit() {
 			if (Engine.HasQuit) return;
 			quitCancelled = false;
-			Engine.SendTo(Engine.components.ToList(), "OnApplicationQuit");
+			Engine.SendTo(Engine.components, "OnApplicationQuit");
 			if (quitCancelled) return;
 			Engine.HasQuit = true;
 			Debug.Log("Application quit");
