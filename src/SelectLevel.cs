@@ -22,7 +22,7 @@ public class SelectLevel : MonoBehaviour {
         lvl = PlayerPrefs.GetInt("lvl");
         // The bound is inclusive, so an lvl of 2 unlocks entries 0, 1 and 2. The two arrays are
         // indexed in parallel.
-        for (int i = 0; i <= lvl; i++) 
+        for (int i = 0; i <= lvl && i < bLvl.Length; i++) 
         {
            bLvl[i].sprite = opLvl;
             buttonLevel[i].interactable = true ;

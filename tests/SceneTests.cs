@@ -35,6 +35,9 @@ public class SceneTests : GameTest {
 		ads.videoAds.Close();
 		Assert.Equal(2, PlayerPrefs.GetInt("lvl"));
 		Assert.True(select.buttonLevel[2].interactable);
+		select.Function();
+		ads.videoAds.Close();
+		Assert.Equal(3, PlayerPrefs.GetInt("lvl"));
 		select.OpenLevel();
 		Engine.Frame();
 		Assert.Equal(2, Application.loadedLevel);

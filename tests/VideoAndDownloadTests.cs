@@ -166,6 +166,9 @@ public class VideoAndDownloadTests : GameTest {
 		Assert.NotNull(failed.error);
 		Assert.False(d.FileIsDownloading(missing));
 		Assert.Single(done);
+		d.Download(ok + " ", null);
+		Engine.Frame();
+		Assert.False(d.FileIsDownloading(ok + " "));
 	}
 
 	[Fact]
