@@ -157,7 +157,7 @@ public class ClimbingHookEjector : MonoBehaviour {
 			if (hookPoint != null) {
 					Vector3 dir = hookPoint.transform.position - player.transform.position;
 					player.transform.LookAt (hookPoint.transform);
-					player.transform.Rotate (player.transform.right , 40f);
+					player.transform.Rotate (Vector3.right , 40f);
 					float distance = dir.magnitude;
 					// Within 3 units the hook is released, and a short push carries the player the
 					// rest of the way.
@@ -207,9 +207,10 @@ public class ClimbingHookEjector : MonoBehaviour {
 		}
 
 		public void Shoot (Vector3 dir) {
-				// Restores gravity before a new latch, so the later SetGravity(false) saves the
-				// bodies' own settings rather than the cleared ones.
+				// Drops the old hook point and restores gravity before a new latch, so the later
+				// SetGravity(false) saves the bodies' own settings rather than the cleared ones.
 				if(playerFly){
+					Destroy(hookPoint);
 					SetGravity(true);
 				}
 				direction = dir;

@@ -13,12 +13,14 @@ public class GameplayTests : GameTest {
 	public void HookLatchesPullsThePlayerAndReleasesIt() {
 		Switcher rig = Rig(30);
 		Rigidbody body = rig.GetComponent<Rigidbody>();
+		rig.landCamera.transform.rotation = Quaternion.Euler(0, 15, 0);
 		rig.hook.Shoot();
 		LineRenderer rope = Find<LineRenderer>();
 		Assert.False(body.useGravity);
 		Assert.False(rig.tpc.enabled);
 		Assert.True(rig.anim.GetBool("Fly"));
 		Engine.Frame();
+		Assert.Equal(0, rig.transform.right.y, 3);
 		Assert.Equal(1, rig.transform.position.magnitude, 2);
 		Assert.Equal(200, rope.positionCount);
 		Assert.Equal(0, Vector3.Cross(rope.GetPosition(100) - rope.GetPosition(0), rope.GetPosition(199) - rope.GetPosition(0)).magnitude, 2);
