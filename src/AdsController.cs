@@ -146,17 +146,18 @@ public class AdsController : MonoBehaviour {
 
 	void InitializeAdmob() {
 
-		string topBannerAdmobIdAndroid=topBannerUnitIdAndroid;
-		string largeBannerAdmobIdAndroid=largeBannerUnitIdAndroid;
+		bool ios=Application.platform==RuntimePlatform.IPhonePlayer;
+		string topBannerAdmobId=ios?topBannerUnitIdIOS:topBannerUnitIdAndroid;
+		string largeBannerAdmobId=ios?largeBannerUnitIdIOS:largeBannerUnitIdAndroid;
 
-		Log("Initialize admob "+topBannerAdmobIdAndroid+" "+largeBannerAdmobIdAndroid);
+		Log("Initialize admob "+topBannerAdmobId+" "+largeBannerAdmobId);
 
 		this.admob = global::admob.Admob.Instance ();
 
 		this.admob.bannerEventHandler += OnBannerEvent;
 		this.admob.interstitialEventHandler += OnInterstitialEvent;
 		this.admob.rewardedVideoEventHandler += OnRewardedVideoEvent;
-		this.admob.initAdmob (topBannerAdmobIdAndroid, largeBannerAdmobIdAndroid);
+		this.admob.initAdmob (topBannerAdmobId, largeBannerAdmobId);
 
 		if(atTop) {
 			bannerPosition = global::admob.AdPosition.TOP_CENTER;
@@ -226,7 +227,7 @@ public class AdsController : MonoBehaviour {
 
 	public void ShowTopBanner() {
 		Log("Show top banner");
-		if(!inited) {
+		if(!inited || !useTopBanner) {
 			return;
 		}
 		admob.showBannerRelative(bannerSize,bannerPosition,0,"defaultBanner");
@@ -335,6 +336,9 @@ public class AdsController : MonoBehaviour {
 
 	public void BannerClosed() {
 		showing = false;
+		if(quiting) {
+			Application.Quit();
+		}
 	}
 
 	public void TryToShowVideoBannerSkippable() {
@@ -442,6 +446,9 @@ public class AdsController : MonoBehaviour {
 		TryToShowVideoBanner ();
 		yield return new WaitForSeconds(1f);
 		quiting = true;
+		if(!showing) {
+			Application.Quit();
+		}
 	}
 
 	public void ApplySettings(string settingsStr) {

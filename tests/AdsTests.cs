@@ -25,6 +25,10 @@ public class AdsTests : GameTest {
 		ads.ApplySettings("<S><META><SHOWADS>1</SHOWADS><SHOWTOPBANNER>0,1,0</SHOWTOPBANNER></META></S>");
 		Assert.Equal(new[] { true, false, true }, ads.showAds);
 		Assert.Equal(new[] { false, true, false }, ads.showTopBanner);
+		Application.platform = RuntimePlatform.IPhonePlayer;
+		ads.ApplySettings("<S><META><USETOPBANNER>0</USETOPBANNER><SHOWTOPBANNER>1</SHOWTOPBANNER></META></S>");
+		Assert.Equal(1, Count("AdMob: banner defaultBanner shown"));
+		Assert.Equal(1, Count("banner top-banner-ios and interstitial large-banner-ios"));
 	}
 
 	[Fact]

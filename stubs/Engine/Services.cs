@@ -19,6 +19,8 @@ namespace UnityEngine {
 		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z
 	}
 
+	public enum RuntimePlatform { Android, IPhonePlayer }
+
 	public static class Application {
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static event LogCallback logMessageReceived;
@@ -28,6 +30,8 @@ namespace UnityEngine {
 		public static string bundleIdentifier { get; set; } = "";
 		/// <summary>Set by the host.</summary>
 		public static string persistentDataPath { get; set; } = "";
+		/// <summary>Set by the host.</summary>
+		public static RuntimePlatform platform { get; set; }
 		public static int loadedLevel { get { return Engine.loadedLevel; } }
 
 		public static void LoadLevel(int index) { Engine.pendingLoad = index; }
