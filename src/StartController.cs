@@ -13,8 +13,8 @@ public class StartController : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-	    // GetKey stays true while the key is held, so Function can run on several frames.
-	    if (Input.GetKey (KeyCode.Escape)) {
+	    // GetKeyDown is true only on the frame the key goes down, so a press runs Function once.
+	    if (Input.GetKeyDown (KeyCode.Escape)) {
 	        Function();
 	    }	
 	}

@@ -74,6 +74,7 @@ namespace UnityEngine {
 
 	public static class Input {
 		public static bool GetKey(KeyCode key) { return Engine.HeldKeys.Contains(key); }
+		public static bool GetKeyDown(KeyCode key) { return GetKey(key) && !Engine.keysLastFrame.Contains(key); }
 		public static float GetAxis(string name) { float v; Engine.Axes.TryGetValue(name, out v); return v; }
 	}
 
