@@ -26,6 +26,9 @@ public class Ader : MonoBehaviour {
 			}
 			if(AdsController.Instance().aderTime>0) {
 				adTime = AdsController.Instance().aderTime;
+				if(adTime<10) {
+					adTime=10;
+				}
 			}
 			if(anotherMode) {
 				if(counter%4==0) {

@@ -15,8 +15,9 @@ public class Test : MonoBehaviour {
 	void Downloaded(object res){
 		var res2 = res as WWW;
 		if(res2 == null)return;
-		Debug.Log("Downloaded " + (res2.texture == null));
-		sr.sprite = Sprite.Create(res2.texture, Rect.MinMaxRect(0f, 0f, res2.texture.width, res2.texture.height), Vector2.zero);
+		Texture2D tex = res2.texture;
+		Debug.Log("Downloaded " + (tex == null));
+		sr.sprite = Sprite.Create(tex, Rect.MinMaxRect(0f, 0f, tex.width, tex.height), Vector2.zero);
 
 		Debug.Log(res2.text);
 	}

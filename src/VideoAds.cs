@@ -104,7 +104,8 @@ public class VideoAds : MonoBehaviour {
 		}
 		
 		imageReady = true;
-		img.sprite = Sprite.Create(obj.texture, Rect.MinMaxRect(0f, 0f, obj.texture.width, obj.texture.height), Vector2.zero);
+		Texture2D tex = obj.texture;
+		img.sprite = Sprite.Create(tex, Rect.MinMaxRect(0f, 0f, tex.width, tex.height), Vector2.zero);
 	}
 	
 	void VideoDownloaded(object result){
@@ -225,7 +226,7 @@ public class VideoAds : MonoBehaviour {
 	}
 	
 	IEnumerator ShowProgress(){
-		while(true){
+		while(adCanvas.gameObject.activeSelf){
 			lbl.text = ((videoLength - player.GetSeekPosition())/1000).ToString();
 			yield return null;
 		}

@@ -72,7 +72,9 @@ public class VideoPlayer : MonoBehaviour {
 	}
 
 	public void Stop(bool hidePlane = true){
-		videoPlane.enabled=false;
+		if (hidePlane) {
+			videoPlane.enabled = false;
+		}
 		videoPlayer.Stop ();
 	}
 
