@@ -47,7 +47,7 @@ public class Switcher : MonoBehaviour {
         cc = GetComponent<CapsuleCollider>();
     }
 
-    void SwitchToController0() {
+    void SwitchToLandMode() {
         Debug.Log("Switch to controller 0");
         if (currController == 0) {
             return;
@@ -69,7 +69,7 @@ public class Switcher : MonoBehaviour {
         currController = 0 ;
     }
 
-    void SwitchToController1() {
+    void SwitchToFlyMode() {
         Debug.Log("Switch to controller 1");
         if (currController == 1) {
             return;
@@ -94,9 +94,9 @@ public class Switcher : MonoBehaviour {
     public void Fly() {
         fly = !fly;
         if (fly) {
-            SwitchToController1();
+            SwitchToFlyMode();
         } else {
-            SwitchToController0();
+            SwitchToLandMode();
         }
         // Runs on every toggle, including when the switch method returned early.
         pc.Fly(fly);
@@ -108,13 +108,13 @@ public class Switcher : MonoBehaviour {
     /// </summary>
     public void Hook() {
         if (currController != 1) {
-            SwitchToController1();
+            SwitchToFlyMode();
         }
         hook.Shoot();
     }
 
     public void Land() {
         fly = false;
-        SwitchToController0();
+        SwitchToLandMode();
     }
 }
