@@ -709,10 +709,10 @@ public class AdsController : MonoBehaviour {
 		XmlNodeList root = xml.GetElementsByTagName("META");
 		//parse main elements;
 		foreach (XmlNode node in root)
-			foreach (XmlNode node2 in node.ChildNodes)
-			if (node2.InnerText != string.Empty)
+			foreach (XmlNode child in node.ChildNodes)
+			if (child.InnerText != string.Empty)
 				{
-				meta.Add(node2.LocalName, node2.InnerText);
+				meta.Add(child.LocalName, child.InnerText);
 			}		
 		Log("[ParseMeta] Parsing finished");
 

@@ -39,8 +39,7 @@ public class GMADownloader : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
 		if (downloadingQueue.Count>0){
-			object item = downloadingQueue.Dequeue();
-			DownloadParams dwPrm = (DownloadParams)item;
+			DownloadParams dwPrm = (DownloadParams)downloadingQueue.Dequeue();
 			downloadingFiles.Add(dwPrm.url);
 			StartCoroutine(DownloadCoroutine(dwPrm));
 		}

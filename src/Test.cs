@@ -13,12 +13,12 @@ public class Test : MonoBehaviour {
 	}
 
 	void Downloaded(object res){
-		var res2 = res as WWW;
-		if(res2 == null)return;
-		Texture2D tex = res2.texture;
+		var www = res as WWW;
+		if(www == null)return;
+		Texture2D tex = www.texture;
 		Debug.Log("Downloaded " + (tex == null));
 		sr.sprite = Sprite.Create(tex, Rect.MinMaxRect(0f, 0f, tex.width, tex.height), Vector2.zero);
 
-		Debug.Log(res2.text);
+		Debug.Log(www.text);
 	}
 }
