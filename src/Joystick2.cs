@@ -73,7 +73,7 @@ public class Joystick2 : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, 
 
     private void Start() {
         // With autoSize, a 1920x1080 screen gives sqrt(2073600) = 1440, so size is 144.
-        if (autoSize) {size = (Mathf.Sqrt((float)(Screen.width * Screen.height)) / 10);}
+        if (autoSize) {size = Mathf.Sqrt(Screen.width * Screen.height) / 10;}
         MovementRange = size;
         // Anchoring to the bottom-left corner makes anchoredPosition an offset from that corner,
         // so a screen position divided by scale lands under the finger.

@@ -7,14 +7,14 @@ public class Resizer : MonoBehaviour {
 		int devWidth = Screen.width;
 		int devHeight = Screen.height;
 		float t = 0.5625f;
-		float tWH = (float)devWidth / (float)devHeight;
+		float tWH = (float)devWidth / devHeight;
 		float tH = t / tWH;
 		float cW = 1080f;
 		float cH = 1920f;
 		
 		if(tH < 1){
 			cW = 1080f;
-			cH = (float)cW / tWH + 0.5f;
+			cH = cW / tWH + 0.5f;
 		}
 
 		if(tH > 1){

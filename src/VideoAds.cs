@@ -55,7 +55,7 @@ public class VideoAds : MonoBehaviour {
 		imgHorizontal.gameObject.SetActive(false);
 		player.OnEnd = new MediaPlayerCtrl.VideoEnd(VideoEnd);
 		
-		float devAspectRatio = (float) (Screen.width) / (float) (Screen.height);
+		float devAspectRatio = (float)Screen.width / Screen.height;
 		if(devAspectRatio > 1f){
 			img = imgHorizontal;
 		}else{
@@ -65,7 +65,7 @@ public class VideoAds : MonoBehaviour {
 
 	void Start () {
 		imageURL = verticalImageURL;
-		float devAspectRatio = (float) (Screen.width) / (float) (Screen.height);
+		float devAspectRatio = (float)Screen.width / Screen.height;
 		if(devAspectRatio > 1f){
 			imageURL = horizontalImageURL;
 		}
@@ -315,22 +315,22 @@ public class VideoAds : MonoBehaviour {
 	}
 	
 	private GameObject[] RootObjects(){
-		return (UnityEngine.SceneManagement.SceneManager.GetActiveScene()).GetRootGameObjects();
+		return UnityEngine.SceneManagement.SceneManager.GetActiveScene().GetRootGameObjects();
 	}
 	//Resize
 	private void Resize(int vw, int vh){
 		int devWidth = Screen.width;
 		int devHeight = Screen.height;
 		float t = 0.5625f;
-		float tWH = (float)devWidth / (float)devHeight;
-		float vWH = (float)vw / (float)vh;
+		float tWH = (float)devWidth / devHeight;
+		float vWH = (float)vw / vh;
 		float tH = t / tWH;
 		float cW = 1080f;
 		float cH = 1920f;
 		
 		if(tH < 1){
 			cW = 1080f;
-			cH = (float)cW / tWH + 0.5f;
+			cH = cW / tWH + 0.5f;
 		}
 
 		if(tH > 1){

@@ -41,7 +41,7 @@ public class VideoPlayer : MonoBehaviour {
 	void Update () {
 	
 		if(videoPlane != null && lblLbl != null){
-			lblLbl.text = ((10f) * videoPlane.gameObject.transform.localScale).ToString();
+			lblLbl.text = (10f * videoPlane.gameObject.transform.localScale).ToString();
 		}
 	}
 
