@@ -63,7 +63,7 @@ public class AdsController : MonoBehaviour {
 
 	public Text console;
 
-	bool quiting = false;
+	bool quitting = false;
 	bool coroutineRunning = false;
 	bool unityNow=true;
 
@@ -329,14 +329,14 @@ public class AdsController : MonoBehaviour {
 		if(onVideoFinished!=null) {
 			onVideoFinished();
 		}
-		if(quiting) {
+		if(quitting) {
 			Application.Quit();
 		}
 	}
 
 	public void BannerClosed() {
 		showing = false;
-		if(quiting) {
+		if(quitting) {
 			Application.Quit();
 		}
 	}
@@ -431,8 +431,8 @@ public class AdsController : MonoBehaviour {
 	}
 
 	void OnApplicationQuit() {
-		Log("Try to quit "+quiting);
-		if(!quiting) {
+		Log("Try to quit "+quitting);
+		if(!quitting) {
 			Application.CancelQuit();
 			if(!coroutineRunning) {
 				StartCoroutine(DelayedQuit());
@@ -445,7 +445,7 @@ public class AdsController : MonoBehaviour {
 		coroutineRunning = true;
 		TryToShowVideoBanner ();
 		yield return new WaitForSeconds(1f);
-		quiting = true;
+		quitting = true;
 		if(!showing) {
 			Application.Quit();
 		}

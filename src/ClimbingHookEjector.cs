@@ -33,7 +33,7 @@ public class ClimbingHookEjector : MonoBehaviour {
 		private bool hookFly = false;
 		private bool playerFly = false;
 
-		private float travaledDistance = 0;
+		private float travelledDistance = 0;
 		public Material ropeMaterial;
 		public MonoBehaviour toDisable;
 
@@ -92,7 +92,7 @@ public class ClimbingHookEjector : MonoBehaviour {
 	   
 				// The spiral amplitude fades with travel: 25 units gives 1, 40 gives 0.25, and 50
 				// or more gives 0.
-				float decDistance = Mathf.Clamp01((50f - travaledDistance)/travaledDistance);
+				float decDistance = Mathf.Clamp01((50f - travelledDistance)/travelledDistance);
 				for( int i = 0 ; i < trailPoints.Length ; i++)
 	   			{
 		   			// Points run along the straight line, offset on a helix of radius 0.2 times
@@ -129,10 +129,10 @@ public class ClimbingHookEjector : MonoBehaviour {
 		}
 
 		void HookFly () {
-			if (travaledDistance < distance) {
+			if (travelledDistance < distance) {
 				// At a 0.02 s fixed step this is 40 units, so the 200-unit range lasts five steps.
 				float fw = hookSpeed * Time.fixedDeltaTime;
-				travaledDistance += fw;
+				travelledDistance += fw;
 				RaycastHit hit;
 
 				// Casts only the segment about to be travelled, so colliders between two positions
@@ -229,7 +229,7 @@ public class ClimbingHookEjector : MonoBehaviour {
 						anim.SetBool ("Fly", true);
 				} else {
 						hookPosition = transform.position + direction;
-						travaledDistance = 0;
+						travelledDistance = 0;
 						hookFly = true;
 						playerFly = false;
 				}

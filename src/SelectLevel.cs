@@ -15,9 +15,9 @@ public class SelectLevel : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         inst = this;
-       ChekLvl();
+       CheckLvl();
 	}
-    void ChekLvl()
+    void CheckLvl()
     {
         lvl = PlayerPrefs.GetInt("lvl");
         // The bound is inclusive, so an lvl of 2 unlocks entries 0, 1 and 2. The two arrays are
@@ -63,6 +63,6 @@ public class SelectLevel : MonoBehaviour {
         // again.
         lvl++;
         PlayerPrefs.SetInt("lvl", lvl);
-        ChekLvl();
+        CheckLvl();
     }
 }

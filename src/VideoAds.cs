@@ -29,7 +29,7 @@ public class VideoAds : MonoBehaviour {
 	private string imageURL;
 	private bool imageReady = false;
 	
-	private string loaclVideoPath;
+	private string localVideoPath;
 	
 	private float timer = 0;
 	private bool canSkip = false;
@@ -41,7 +41,7 @@ public class VideoAds : MonoBehaviour {
 	
 	private GameObject[] objects;
 
-	private bool audoListenerPause = false;
+	private bool audioListenerPause = false;
 	private float timeScale = 1f;
 	private float volume = 1f;
 	
@@ -131,15 +131,15 @@ public class VideoAds : MonoBehaviour {
 		if (filePath == string.Empty) {
 			return;
 		}
-		loaclVideoPath = "file://" + filePath;
-		player.Load(loaclVideoPath);
+		localVideoPath = "file://" + filePath;
+		player.Load(localVideoPath);
 	}
 
 	public bool IsVideoReady(){
 		return imageReady;
 	}
 
-	bool VideoPLayerReady()
+	bool VideoPlayerReady()
 	{
 		return player.m_strFileName != string.Empty;
 	}
@@ -162,7 +162,7 @@ public class VideoAds : MonoBehaviour {
 			AdsController.Instance().Log("Exception " + e);
 		}
 
-		if(!VideoPLayerReady()){
+		if(!VideoPlayerReady()){
 			adCanvas.gameObject.SetActive(true);
 			ShowImage();
 			return;
@@ -195,7 +195,7 @@ public class VideoAds : MonoBehaviour {
 			AdsController.Instance().Log("Exception " + e);
 		}
 
-		if(!VideoPLayerReady()){
+		if(!VideoPlayerReady()){
 			adCanvas.gameObject.SetActive(true);
 			ShowImage();
 			return;
@@ -278,7 +278,7 @@ public class VideoAds : MonoBehaviour {
 	
 	void StartShow(){
 		volume = AudioListener.volume;
-		audoListenerPause = AudioListener.pause;
+		audioListenerPause = AudioListener.pause;
 		timeScale = Time.timeScale;
 		
 		player.SetVolume(1f);
@@ -303,7 +303,7 @@ public class VideoAds : MonoBehaviour {
 	
 	public void StopShow(){
 		AudioListener.volume = volume;
-		AudioListener.pause = audoListenerPause;
+		AudioListener.pause = audioListenerPause;
 		Time.timeScale = timeScale;
 		if(toShow != null)toShow.SetActive(false);
 		if(objects == null)return;
